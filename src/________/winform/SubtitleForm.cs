@@ -400,7 +400,6 @@ namespace 语音平台自动字幕.winform
         }
 
         #region 构造函数
-        [Obfuscation]
         public SubtitleForm()
         {
             // components starts null, so Dispose only disposes it if something assigns it later.
