@@ -73,6 +73,6 @@ public class DesCipherTests
 		cipher.EncryptFileInPlace(source);
 		DesCipher other = new DesCipher();
 		other.SetKeyText("otherkey");
-		Assert.ThrowsAny<Exception>(() => other.DecryptFile(source, source + ".out"));
+		Assert.Throws<Exception>(() => other.DecryptFile(source, source + ".out"));
 	}
 }
