@@ -74,5 +74,12 @@ public class DesCipherTests
 		DesCipher other = new DesCipher();
 		other.SetKeyText("otherkey");
 		Assert.Throws<Exception>(() => other.DecryptFile(source, source + ".out"));
+
+		// In place, a failed decryption or a cipher with no key leaves the file as it was.
+		byte[] encrypted = File.ReadAllBytes(source);
+		Assert.Throws<Exception>(() => other.DecryptFileInPlace(source));
+		Assert.Equal(encrypted, File.ReadAllBytes(source));
+		new DesCipher().EncryptFileInPlace(source);
+		Assert.Equal(encrypted, File.ReadAllBytes(source));
 	}
 }

@@ -186,7 +186,7 @@ namespace App.Security
 		[MethodImpl(MethodImplOptions.NoInlining)] private void TransformFile(string sourcePath, string targetPath, bool encrypt)
 		{
 			byte[] data;
-			FileStream target;
+			MemoryStream target;
 			ICryptoTransform transform;
 			CryptoStream cryptoStream;
 			if (!File.Exists(sourcePath))
@@ -194,7 +194,7 @@ namespace App.Security
                 throw new FileNotFoundException(StringTable.GetString(23756), sourcePath);
 			}
             data = File.ReadAllBytes(sourcePath);
-            target = new FileStream(targetPath, FileMode.Create, FileAccess.Write);
+            target = new MemoryStream();
 			try
 			{
 				try
@@ -215,6 +215,8 @@ namespace App.Security
 								((IDisposable)cryptoStream).Dispose();
 							}
 						}
+						// Written only once the whole transform succeeded, so a failure leaves the target as it was.
+						File.WriteAllBytes(targetPath, target.ToArray());
 					}
 				}
 				catch (CryptographicException)
