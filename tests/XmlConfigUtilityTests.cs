@@ -34,6 +34,10 @@ public class XmlConfigUtilityTests
 		Assert.True(XmlConfigUtility.RemoveSetting("server", path));
 		Assert.Equal("none", XmlConfigUtility.ReadSetting("server", "none", path));
 		Assert.Equal("seven", XmlConfigUtility.ReadSetting(7, "none", path));
+
+		// A value that cannot be saved (half a surrogate pair) fails the write and keeps the file.
+		Assert.False(XmlConfigUtility.WriteSetting("broken", "\ud800", path));
+		Assert.Equal("seven", XmlConfigUtility.ReadSetting(7, "none", path));
 	}
 
 	[Fact]

@@ -20,6 +20,10 @@ public class XmlSettingsStoreTests
 
 		XmlSettingsStore.WriteSetting("a", "replaced");
 		Assert.Equal("replaced", XmlSettingsStore.ReadString("a", ""));
+
+		// A value that cannot be saved (half a surrogate pair) fails the write and keeps the file.
+		Assert.False(XmlSettingsStore.WriteSetting("broken", "\ud800"));
+		Assert.Equal("replaced", XmlSettingsStore.ReadString("a", ""));
 	}
 
 	[Fact]

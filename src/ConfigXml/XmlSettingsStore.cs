@@ -102,11 +102,8 @@ namespace ConfigXml
 			{
 				try
 				{
-					flag = File.Exists(path);
-					if (flag)
-					{
-						File.Delete(path);
-					}
+					// Saved beside the old file first, so a failed save leaves the old file as it was.
+					document.Save(path + ".tmp");
 				}
 				catch
 				{
@@ -115,7 +112,12 @@ namespace ConfigXml
 				}
 				try
 				{
-					document.Save(path);
+					flag = File.Exists(path);
+					if (flag)
+					{
+						File.Delete(path);
+					}
+					File.Move(path + ".tmp", path);
 				}
 				catch
 				{

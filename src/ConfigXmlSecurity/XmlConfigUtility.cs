@@ -86,12 +86,9 @@ namespace ConfigXmlSecurity
             }
             try
             {
-                if (System.IO.File.Exists(path))
-                {
-                    // The old file is deleted before saving. If Save then throws, false is
-                    // returned and nothing remains at path.
-                    System.IO.File.Delete(path);
-                }
+                // Saved beside the old file first. If Save throws, false is returned and the old
+                // file stays as it was.
+                document.Save(path + ".tmp");
             }
             catch
             {
@@ -99,7 +96,11 @@ namespace ConfigXmlSecurity
             }
             try
             {
-                document.Save(path);
+                if (System.IO.File.Exists(path))
+                {
+                    System.IO.File.Delete(path);
+                }
+                System.IO.File.Move(path + ".tmp", path);
             }
             catch
             {
