@@ -218,10 +218,10 @@ namespace ConfigXmlSecurity
             {
                 return defaultValue;
             }
-            // The name sits inside double quotes in the XPath. A name containing a double quote
-            // makes the expression invalid; SelectSingleNode then yields null and the default is
-            // returned.
-            string arg = string.Format("/wirentconfig/cfg[@name=\"{0}\"]", name);
+            // The name sits inside double quotes in the XPath, or single quotes if it holds a double
+            // quote. A name holding both makes the expression invalid; SelectSingleNode then yields
+            // null and the default is returned.
+            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -260,7 +260,7 @@ namespace ConfigXmlSecurity
             // If the file cannot be parsed, this is null. AppendElement then returns null and
             // SetAttribute fails, so the method returns false without saving.
             System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = string.Format("/wirentconfig/cfg[@name=\"{0}\"]", name);
+            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -295,7 +295,7 @@ namespace ConfigXmlSecurity
                 }
             }
             System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = string.Format("/wirentconfig/cfg[@name=\"{0}\"]", lookupName);
+            string arg = string.Format(lookupName.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", lookupName);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -333,7 +333,7 @@ namespace ConfigXmlSecurity
             {
                 return false;
             }
-            string arg = string.Format("/wirentconfig/cfg[@name=\"{0}\"]", name);
+            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
