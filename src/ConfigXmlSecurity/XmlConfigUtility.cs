@@ -206,6 +206,12 @@ namespace ConfigXmlSecurity
             return true;
         }
 
+        private static string CfgXPath(string name)
+        {
+            // The name sits inside double quotes, or single quotes if it holds a double quote.
+            return string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
+        }
+
         public static string ReadSetting(string name, string defaultValue, string path)
         {
             string text = path;
@@ -218,10 +224,9 @@ namespace ConfigXmlSecurity
             {
                 return defaultValue;
             }
-            // The name sits inside double quotes in the XPath, or single quotes if it holds a double
-            // quote. A name holding both makes the expression invalid; SelectSingleNode then yields
-            // null and the default is returned.
-            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
+            // A name holding both kinds of quote makes the XPath invalid; SelectSingleNode then
+            // yields null and the default is returned.
+            string arg = CfgXPath(name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -260,7 +265,7 @@ namespace ConfigXmlSecurity
             // If the file cannot be parsed, this is null. AppendElement then returns null and
             // SetAttribute fails, so the method returns false without saving.
             System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
+            string arg = CfgXPath(name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -295,7 +300,7 @@ namespace ConfigXmlSecurity
                 }
             }
             System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = string.Format(lookupName.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", lookupName);
+            string arg = CfgXPath(lookupName);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
@@ -333,7 +338,7 @@ namespace ConfigXmlSecurity
             {
                 return false;
             }
-            string arg = string.Format(name.Contains("\"") ? "/wirentconfig/cfg[@name='{0}']" : "/wirentconfig/cfg[@name=\"{0}\"]", name);
+            string arg = CfgXPath(name);
             System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
             if (xmlNode == null)
             {
