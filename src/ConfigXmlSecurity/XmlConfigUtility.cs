@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 
 namespace ConfigXmlSecurity
 {
@@ -24,7 +23,7 @@ namespace ConfigXmlSecurity
             {
                 // If the assembly location cannot be read, the folder of the running executable is
                 // used instead.
-                return System.IO.Path.GetDirectoryName(System.Type.GetTypeFromHandle(typeof(XmlConfigUtility).TypeHandle).Assembly.Location);
+                return System.IO.Path.GetDirectoryName(typeof(XmlConfigUtility).Assembly.Location);
             }
             catch
             {
@@ -152,7 +151,7 @@ namespace ConfigXmlSecurity
             {
                 System.Xml.XmlDocument xmlDocument = null;
                 // Exact type match. Any other node, including an element, uses its OwnerDocument.
-                if (parent.GetType() != System.Type.GetTypeFromHandle(typeof(System.Xml.XmlDocument).TypeHandle))
+                if (parent.GetType() != typeof(System.Xml.XmlDocument))
                 {
                     xmlDocument = parent.OwnerDocument;
                 }
@@ -161,7 +160,7 @@ namespace ConfigXmlSecurity
                     xmlDocument = (parent as System.Xml.XmlDocument);
                 }
                 System.Xml.XmlNode xmlNode = xmlDocument.CreateNode(System.Xml.XmlNodeType.Element, elementName, string.Empty);
-                if (parent.GetType() == System.Type.GetTypeFromHandle(typeof(System.Xml.XmlDocument).TypeHandle))
+                if (parent.GetType() == typeof(System.Xml.XmlDocument))
                 {
                     // When the parent is the document, the element goes under its last child. For
                     // files made by CreateXmlFile, that is the root element, because the
@@ -185,7 +184,6 @@ namespace ConfigXmlSecurity
 
         private static bool SetAttribute(System.Xml.XmlNode node, string attributeName, string value)
         {
-            System.Xml.XmlDocument xmlDocument = default(System.Xml.XmlDocument);
             if (node == null)
             {
                 return false;
@@ -193,7 +191,7 @@ namespace ConfigXmlSecurity
             System.Xml.XmlAttribute xmlAttribute = (node.Attributes.GetNamedItem(attributeName) as System.Xml.XmlAttribute);
             if (xmlAttribute == null)
             {
-                xmlDocument = node.OwnerDocument;
+                System.Xml.XmlDocument xmlDocument = node.OwnerDocument;
                 if (xmlDocument == null)
                 {
                     return false;
@@ -214,59 +212,54 @@ namespace ConfigXmlSecurity
 
         public static string ReadSetting(string name, string defaultValue, string path)
         {
-            string text = path;
-            if (System.IO.File.Exists(text) == false)
+            if (System.IO.File.Exists(path) == false)
             {
                 return defaultValue;
             }
-            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
+            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(path);
             if (xmlDocument == null)
             {
                 return defaultValue;
             }
             // A name holding both kinds of quote makes the XPath invalid; SelectSingleNode then
             // yields null and the default is returned.
-            string arg = CfgXPath(name);
-            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
+            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, CfgXPath(name));
             if (xmlNode == null)
             {
                 return defaultValue;
             }
-            System.Xml.XmlNode xmlNode2 = xmlNode.Attributes.GetNamedItem("value");
-            if (xmlNode2 == null)
+            System.Xml.XmlNode valueAttribute = xmlNode.Attributes.GetNamedItem("value");
+            if (valueAttribute == null)
             {
                 return defaultValue;
             }
             // A successful read also rewrites the file through SaveXmlDocument; its result is
             // ignored, so the value is returned even if that save fails.
-            SaveXmlDocument(xmlDocument, text);
-            return xmlNode2.Value;
+            SaveXmlDocument(xmlDocument, path);
+            return valueAttribute.Value;
         }
 
         public static string ReadSetting(int name, string defaultValue, string path)
         {
             // Numeric names are stored as their decimal text, for example 42 becomes "42".
-            string result = ReadSetting(name.ToString(), defaultValue, path);
-            return result;
+            return ReadSetting(name.ToString(), defaultValue, path);
         }
 
         public static bool WriteSetting(string name, string value, string path)
         {
-            string text = path;
-            if (System.IO.File.Exists(text) == false)
+            if (System.IO.File.Exists(path) == false)
             {
                 // A missing file is first created with an empty wirentconfig root, so the lookup
                 // below then finds nothing and appends.
-                if (CreateXmlFile(text, "wirentconfig") == false)
+                if (CreateXmlFile(path, "wirentconfig") == false)
                 {
                     return false;
                 }
             }
             // If the file cannot be parsed, this is null. AppendElement then returns null and
             // SetAttribute fails, so the method returns false without saving.
-            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = CfgXPath(name);
-            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
+            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(path);
+            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, CfgXPath(name));
             if (xmlNode == null)
             {
                 xmlNode = AppendElement(xmlDocument, "cfg");
@@ -280,28 +273,25 @@ namespace ConfigXmlSecurity
             {
                 return false;
             }
-            return SaveXmlDocument(xmlDocument, text);
+            return SaveXmlDocument(xmlDocument, path);
         }
 
         public static bool WriteSetting(int name, string value, string path)
         {
-            bool result = WriteSetting(name.ToString(), value, path);
-            return result;
+            return WriteSetting(name.ToString(), value, path);
         }
 
         public static bool WriteSettingEntry(string lookupName, string newName, string value, string path)
         {
-            string text = path;
-            if (System.IO.File.Exists(text) == false)
+            if (System.IO.File.Exists(path) == false)
             {
-                if (CreateXmlFile(text, "wirentconfig") == false)
+                if (CreateXmlFile(path, "wirentconfig") == false)
                 {
                     return false;
                 }
             }
-            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
-            string arg = CfgXPath(lookupName);
-            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
+            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(path);
+            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, CfgXPath(lookupName));
             if (xmlNode == null)
             {
                 xmlNode = AppendElement(xmlDocument, "cfg");
@@ -317,44 +307,40 @@ namespace ConfigXmlSecurity
             {
                 return false;
             }
-            return SaveXmlDocument(xmlDocument, text);
+            return SaveXmlDocument(xmlDocument, path);
         }
 
         public static bool WriteSettingEntry(int lookupName, int newName, string value, string path)
         {
-            bool result = WriteSettingEntry(lookupName.ToString(), newName.ToString(), value, path);
-            return result;
+            return WriteSettingEntry(lookupName.ToString(), newName.ToString(), value, path);
         }
 
         public static bool RemoveSetting(string name, string path)
         {
-            string text = path;
-            if (System.IO.File.Exists(text) == false)
+            if (System.IO.File.Exists(path) == false)
             {
                 return false;
             }
-            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(text);
+            System.Xml.XmlDocument xmlDocument = LoadXmlDocument(path);
             if (xmlDocument == null)
             {
                 return false;
             }
-            string arg = CfgXPath(name);
-            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, arg);
+            System.Xml.XmlNode xmlNode = SelectSingleNode(xmlDocument, CfgXPath(name));
             if (xmlNode == null)
             {
                 return false;
             }
             // The node matched the XPath above, so it is always a direct child of this root and
             // RemoveChild succeeds.
-            System.Xml.XmlNode xmlNode2 = xmlDocument.SelectSingleNode("/wirentconfig");
-            xmlNode2.RemoveChild(xmlNode);
-            return SaveXmlDocument(xmlDocument, text);
+            System.Xml.XmlNode root = xmlDocument.SelectSingleNode("/wirentconfig");
+            root.RemoveChild(xmlNode);
+            return SaveXmlDocument(xmlDocument, path);
         }
 
         public static bool RemoveSetting(int name, string path)
         {
-            bool result = RemoveSetting(name.ToString(), path);
-            return result;
+            return RemoveSetting(name.ToString(), path);
         }
 
 
