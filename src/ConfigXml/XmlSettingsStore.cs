@@ -29,16 +29,14 @@ namespace ConfigXml
 
 		private static bool CreateXmlFile(string path, string rootName)
 		{
-			bool flag = string.IsNullOrWhiteSpace(path);
 			bool result;
-			if (flag)
+			if (string.IsNullOrWhiteSpace(path))
 			{
 				result = false;
 			}
 			else
 			{
-				flag = string.IsNullOrWhiteSpace(rootName);
-				if (flag)
+				if (string.IsNullOrWhiteSpace(rootName))
 				{
 					result = false;
 				}
@@ -65,9 +63,8 @@ namespace ConfigXml
 
 		private static XmlDocument LoadDocument(string path)
 		{
-			bool flag = !File.Exists(path);
 			XmlDocument result;
-			if (flag)
+			if (!File.Exists(path))
 			{
 				result = null;
 			}
@@ -82,8 +79,7 @@ namespace ConfigXml
 				}
 				catch
 				{
-					result = null;
-					return result;
+					return null;
 				}
 				result = xmlDocument;
 			}
@@ -92,9 +88,8 @@ namespace ConfigXml
 
 		private static bool SaveDocument(XmlDocument document, string path)
 		{
-			bool flag = document == null;
 			bool result;
-			if (flag)
+			if (document == null)
 			{
 				result = false;
 			}
@@ -107,13 +102,11 @@ namespace ConfigXml
 				}
 				catch
 				{
-					result = false;
-					return result;
+					return false;
 				}
 				try
 				{
-					flag = File.Exists(path);
-					if (flag)
+					if (File.Exists(path))
 					{
 						File.Delete(path);
 					}
@@ -121,8 +114,7 @@ namespace ConfigXml
 				}
 				catch
 				{
-					result = false;
-					return result;
+					return false;
 				}
 				result = true;
 			}
@@ -131,9 +123,8 @@ namespace ConfigXml
 
 		private static XmlNode SelectNode(XmlNode node, string xpath)
 		{
-			bool flag = node == null;
 			XmlNode result;
-			if (flag)
+			if (node == null)
 			{
 				result = null;
 			}
@@ -155,9 +146,8 @@ namespace ConfigXml
 
 		private static XmlNodeList SelectNodes(XmlNode node, string xpath)
 		{
-			bool flag = node == null;
 			XmlNodeList result;
-			if (flag)
+			if (node == null)
 			{
 				result = null;
 			}
@@ -183,8 +173,7 @@ namespace ConfigXml
 			try
 			{
 				XmlDocument xmlDocument = null;
-				bool flag = parent.GetType() != typeof(XmlDocument);
-				if (flag)
+				if (parent.GetType() != typeof(XmlDocument))
 				{
 					xmlDocument = parent.OwnerDocument;
 				}
@@ -193,8 +182,7 @@ namespace ConfigXml
 					xmlDocument = (parent as XmlDocument);
 				}
 				XmlNode xmlNode = xmlDocument.CreateNode(XmlNodeType.Element, name, string.Empty);
-				flag = (parent.GetType() == typeof(XmlDocument));
-				if (flag)
+				if (parent.GetType() == typeof(XmlDocument))
 				{
 					// Document-level parents get the element under their last child, which is the
 					// UserConfig root in a file made by CreateXmlFile.
@@ -215,11 +203,10 @@ namespace ConfigXml
 
 		private static bool SetAttribute(XmlNode node, string name, string value)
 		{
-			bool flag = node == null;
 			bool result;
 			XmlDocument document;
 			XmlAttribute xmlAttribute;
-			if (flag)
+			if (node == null)
 			{
 				result = false;
 			}
@@ -228,15 +215,12 @@ namespace ConfigXml
 				// An existing attribute is reused, so writing a key again replaces its value
 				// instead of adding a second one.
 				xmlAttribute = (node.Attributes.GetNamedItem(name) as XmlAttribute);
-				flag = (xmlAttribute == null);
-				if (flag)
+				if (xmlAttribute == null)
 				{
 					document = node.OwnerDocument;
-					flag = (document == null);
-					if (flag)
+					if (document == null)
 					{
-						result = false;
-						return result;
+						return false;
 					}
 					xmlAttribute = document.CreateAttribute(name);
 					node.Attributes.Append(xmlAttribute);
@@ -352,42 +336,35 @@ namespace ConfigXml
 			}
 			if (!File.Exists(text))
 			{
-				bool flag = !XmlSettingsStore.CreateXmlFile(text, "UserConfig");
-				if (flag)
+				if (!XmlSettingsStore.CreateXmlFile(text, "UserConfig"))
 				{
-					result = false;
-					return result;
+					return false;
 				}
 			}
 			XmlDocument xmlDocument = XmlSettingsStore.LoadDocument(text);
 			string xpath = string.Format("/UserConfig/Param[@Name='{0}']", key);
 			XmlNode xmlNode = XmlSettingsStore.SelectNode(xmlDocument, xpath);
-			bool flag2 = xmlNode == null;
-			if (flag2)
+			if (xmlNode == null)
 			{
 				// If the file could not be loaded, this append yields null, SetAttribute then
 				// fails, and the write returns false without saving.
 				xmlNode = XmlSettingsStore.AppendElement(xmlDocument, "Param");
 			}
-			bool flag3 = !XmlSettingsStore.SetAttribute(xmlNode, "Name", key);
-			bool result2;
-			if (flag3)
+			if (!XmlSettingsStore.SetAttribute(xmlNode, "Name", key))
 			{
-				result2 = false;
+				result = false;
 			}
 			else
 			{
-				flag3 = !XmlSettingsStore.SetAttribute(xmlNode, "Value", value);
-				if (flag3)
+				if (!XmlSettingsStore.SetAttribute(xmlNode, "Value", value))
 				{
-					result2 = false;
+					result = false;
 				}
 				else
 				{
-					result2 = XmlSettingsStore.SaveDocument(xmlDocument, text);
+					result = XmlSettingsStore.SaveDocument(xmlDocument, text);
 				}
 			}
-			result = result2;
 			return result;
 		}
 
