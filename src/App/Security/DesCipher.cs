@@ -18,9 +18,7 @@ namespace App.Security
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public string GetDefaultKey()
 		{
-			string normalized = NormalizeKey(defaultKeyText);
-			string result = normalized;
-            return result;
+			return NormalizeKey(defaultKeyText);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public string NormalizeKey(string key)
@@ -42,8 +40,7 @@ namespace App.Security
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public string GetIvText()
 		{
-            string result = ivText;
-            return result;
+            return ivText;
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public void SetIvText(string value)
@@ -53,8 +50,7 @@ namespace App.Security
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public string GetKeyText()
 		{
-            string result = keyText;
-            return result;
+            return keyText;
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public void SetKeyText(string value)
@@ -64,8 +60,7 @@ namespace App.Security
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] private byte[] ToBytes(string text)
 		{
-            byte[] bytes = Encoding.ASCII.GetBytes(text);
-            return bytes;
+            return Encoding.ASCII.GetBytes(text);
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] private ICryptoTransform CreateTransform(bool encrypt)
@@ -122,7 +117,7 @@ namespace App.Security
 				{
 					if (cryptoStream != null)
 					{
-						((IDisposable)cryptoStream).Dispose();
+						cryptoStream.Dispose();
 					}
 				}
                 return Convert.ToBase64String(output.ToArray());
@@ -131,7 +126,7 @@ namespace App.Security
 			{
 				if (output != null)
 				{
-					((IDisposable)output).Dispose();
+					output.Dispose();
 				}
 			}
 		}
@@ -163,7 +158,7 @@ namespace App.Security
 					{
 						if (cryptoStream != null)
 						{
-							((IDisposable)cryptoStream).Dispose();
+							cryptoStream.Dispose();
 						}
 					}
 					result = Encoding.UTF8.GetString(output.ToArray());
@@ -177,7 +172,7 @@ namespace App.Security
 			{
 				if (output != null)
 				{
-					((IDisposable)output).Dispose();
+					output.Dispose();
 				}
 			}
             return result;
@@ -212,7 +207,7 @@ namespace App.Security
 						{
 							if (cryptoStream != null)
 							{
-								((IDisposable)cryptoStream).Dispose();
+								cryptoStream.Dispose();
 							}
 						}
 						// Written only once the whole transform succeeded, so a failure leaves the target as it was.
@@ -232,23 +227,21 @@ namespace App.Security
 			{
 				if (target != null)
 				{
-					((IDisposable)target).Dispose();
+					target.Dispose();
 				}
 			}
 		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] public string DecryptFromStream(byte[] data, Stream stream)
 		{
-			byte[] buffer;
 			DESCryptoServiceProvider des;
 			MemoryStream output = null;
 			CryptoStream cryptoStream = null;
 			string result = null;
-			buffer = data;
 			des = new DESCryptoServiceProvider();
 			output = new MemoryStream();
 			cryptoStream = new CryptoStream(output, des.CreateDecryptor(Encoding.UTF8.GetBytes(StringTable.GetString(23796)), Encoding.UTF8.GetBytes(StringTable.GetString(23816))), CryptoStreamMode.Write);
-			cryptoStream.Write(buffer, 0, buffer.Length);
+			cryptoStream.Write(data, 0, data.Length);
 			cryptoStream.FlushFinalBlock();
 			result = Encoding.UTF8.GetString(output.ToArray());
 			cryptoStream.Close();
