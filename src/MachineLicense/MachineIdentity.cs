@@ -226,17 +226,17 @@ namespace MachineLicense
 
         //获得可用的节点
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public string ResolveEndpoint(string pp)
+        public string ResolveEndpoint(string key)
         {
             string server = string.Empty;
             if (语音平台自动字幕.FrmMain.Server == Resources.StringTable.GetString(40598))
             {
-                server = FetchServer(pp, 2);
+                server = FetchServer(key, 2);
                 if (server != string.Empty && (server != Resources.StringTable.GetString(40610)))
                 {
                     return server;
                 }
-                server = FetchServer(pp, 1);
+                server = FetchServer(key, 1);
                 if (server != string.Empty && (server != Resources.StringTable.GetString(40622)))
                 {
                     return server;
@@ -244,12 +244,12 @@ namespace MachineLicense
             }
             else
             {
-                server = FetchServer(pp, 1);
+                server = FetchServer(key, 1);
                 if (server != string.Empty && (server != Resources.StringTable.GetString(40634)))
                 {
                     return server;
                 }
-                server = FetchServer(pp, 2);
+                server = FetchServer(key, 2);
                 if (server != string.Empty && (server != Resources.StringTable.GetString(40646)))
                 {
                     return server;
@@ -262,29 +262,29 @@ namespace MachineLicense
 
         //测试节点响应时间
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int MeasureResponseTime(int format)
+        public int MeasureResponseTime(int line)
         {
-            System.Diagnostics.Stopwatch stopwatch1 = new System.Diagnostics.Stopwatch();
-            stopwatch1.Start();
-            string dnsResponse = FetchServer(Resources.StringTable.GetString(40670),
-                format);
-            stopwatch1.Stop();
-            if ((dnsResponse != string.Empty) && (dnsResponse != Resources.StringTable.GetString(40732)))
+            System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
+            stopwatch.Start();
+            string response = FetchServer(Resources.StringTable.GetString(40670),
+                line);
+            stopwatch.Stop();
+            if ((response != string.Empty) && (response != Resources.StringTable.GetString(40732)))
             {
-                return (int)(stopwatch1.ElapsedMilliseconds);
+                return (int)(stopwatch.ElapsedMilliseconds);
             }
             return 33333;
         }
 
         //获得远程Server
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string FetchServer(string pp, int format)
+        private string FetchServer(string key, int line)
         {
             try
             {
                 string url = "";
 
-                switch (format)
+                switch (line)
                 {
                     case 1:
                         url = Resources.StringTable.GetString(40744);
@@ -327,7 +327,7 @@ namespace MachineLicense
                 string server = string.Empty;
                 foreach (XmlNode xNode in nodes)
                 {
-                    if (xNode.Attributes[Resources.StringTable.GetString(41118)].Value.Equals(pp))
+                    if (xNode.Attributes[Resources.StringTable.GetString(41118)].Value.Equals(key))
                     {
                         server = xNode.Attributes[Resources.StringTable.GetString(41130)].Value;
                     }
@@ -346,12 +346,11 @@ namespace MachineLicense
 
         //校验解密
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string DecryptServer(string veri, string md)
+        private static string DecryptServer(string groupName, string encryptedServer)
         {
             DesCipher cipher = new DesCipher();
-            cipher.SetKeyText(cipher.NormalizeKey(veri));
-            string reuslt = cipher.Decrypt(md);
-            return reuslt;
+            cipher.SetKeyText(cipher.NormalizeKey(groupName));
+            return cipher.Decrypt(encryptedServer);
 
         }
 
