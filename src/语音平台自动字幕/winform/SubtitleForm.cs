@@ -666,16 +666,16 @@ namespace 语音平台自动字幕.winform
         [Obfuscation]
         private void btnExport_Click(object sender, EventArgs e)
         {
-            SaveFileDialog opdlg = new SaveFileDialog();
-            opdlg.Title = "导出配置数据";
-            opdlg.InitialDirectory = System.Windows.Forms.Application.StartupPath;
+            SaveFileDialog savedlg = new SaveFileDialog();
+            savedlg.Title = "导出配置数据";
+            savedlg.InitialDirectory = System.Windows.Forms.Application.StartupPath;
             //设置文件类型
-            opdlg.Filter = "文本文件|*.dll";
-            if (opdlg.ShowDialog() == DialogResult.OK)
+            savedlg.Filter = "文本文件|*.dll";
+            if (savedlg.ShowDialog() == DialogResult.OK)
             {
                 // The chosen file is used only for the ten writes below, then the usual file is
                 // restored.
-                XmlSettingsStore.SettingsFileName = opdlg.FileName;
+                XmlSettingsStore.SettingsFileName = savedlg.FileName;
                 // These key letters must match the ones read in btnImport_Click, or an exported
                 // file imports into the wrong tabs.
                 XmlSettingsStore.WriteSetting("a", txtContent1.Text);
